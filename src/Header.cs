@@ -3,6 +3,12 @@ using System.Collections.Generic;
 
 namespace MeasurerViewer.Classes
 {
+    // Общая часть заголовков: HeaderReader ставит имя файла без расширения
+    public class Header
+    {
+        public string Name;
+    }
+
     // Заголовок для автоматического файла измерения
     public class HeaderAuto : Header
     {

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace MeasurerViewer.Classes
 {
     /// <summary>
@@ -5,5 +8,20 @@ namespace MeasurerViewer.Classes
     /// </summary>
     public class Measuring
     {
+    }
+
+    // Строка автоматического измерения: время и напряжения трёх фаз
+    public class MeasuringAuto : Measuring
+    {
+        public DateTime Time;
+        public List<float> U = new List<float>();
+    }
+
+    // Строка совместного измерения: номер точки, время и напряжения трёх фаз
+    public class MeasuringCooperative : Measuring
+    {
+        public int Number;
+        public DateTime Time;
+        public List<float> U = new List<float>();
     }
 }
