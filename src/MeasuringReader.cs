@@ -23,9 +23,9 @@ namespace MeasurerViewer.Classes
                     string line = reader.ReadLine();
                     try
                     {
-                        // A short line makes the parser return null, and that null is added to the
-                        // list rather than skipped.
-                        matings.Add(parseDelegate(line));
+                        // A short line makes the parser return null; it is skipped, not added.
+                        Measuring measuring = parseDelegate(line);
+                        if (measuring != null) matings.Add(measuring);
                     }
                     catch (Exception ex)
                     {

@@ -60,8 +60,6 @@ namespace MeasurerViewer
 
             foreach (MeasuringAuto measuring in new MeasuringReader().GetAutoMeasuringFromFile(readingsPath))
             {
-                // The reader keeps a null entry for a line with fewer than five fields.
-                if (measuring == null) continue;
                 Console.WriteLine($"{Format(measuring.Time, DateTimeFormat)} {string.Join(" ", measuring.U)}");
             }
             return 0;
@@ -79,7 +77,6 @@ namespace MeasurerViewer
 
             foreach (MeasuringCooperative measuring in new MeasuringReader().GetCoopMeasuringFromFile(readingsPath))
             {
-                if (measuring == null) continue;
                 Console.WriteLine($"{measuring.Number} {Format(measuring.Time, TimeFormat)} {string.Join(" ", measuring.U)}");
             }
             return 0;
