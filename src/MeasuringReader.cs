@@ -12,7 +12,7 @@ namespace MeasurerViewer.Classes
 
         private List<Measuring> GetMeasuringFromFile(string path, ParseDelegate parseDelegate)
         {
-            var matings = new List<Measuring>();
+            var measurings = new List<Measuring>();
 
             using (StreamReader reader = new StreamReader(path))
             {
@@ -25,7 +25,7 @@ namespace MeasurerViewer.Classes
                     {
                         // A short line makes the parser return null; it is skipped, not added.
                         Measuring measuring = parseDelegate(line);
-                        if (measuring != null) matings.Add(measuring);
+                        if (measuring != null) measurings.Add(measuring);
                     }
                     catch (Exception ex)
                     {
@@ -34,7 +34,7 @@ namespace MeasurerViewer.Classes
                 }
             }
 
-            return matings;
+            return measurings;
         }
 
         public List<MeasuringCooperative> GetCoopMeasuringFromFile(string path)
