@@ -1,4 +1,3 @@
-using MeasurerViewer.Classes;
 using System;
 using System.Collections.Generic;
 using System.IO;
